@@ -113,15 +113,17 @@ bool CheckOtp(string user, string code)
         .VerifyTotp(code, out _, new VerificationWindow(drift, drift));
 }
 
+// Keeps a Duo transaction id or passcode on the user's own device; false when the device is not the user's.
+bool OnOwnDevice(string user, string device, string column, string value) =>
+    Exec($"UPDATE DuoDevices SET {column} = @p2 WHERE UserID = @p0 AND DeviceID = @p1", user, device, value) > 0;
+
+object NotOwnDevice() => Answer(false, "The device is not one of the user's.");
+
 // Duo push and call: the phone stand-in approves at once, so the new transaction id is approved.
 object SendDuo(string user, string device)
 {
     var transaction = Guid.NewGuid().ToString("N");
-    if (Exec("UPDATE DuoDevices SET Txn = @p2 WHERE UserID = @p0 AND DeviceID = @p1", user, device, transaction) == 0)
-    {
-        return Answer(false, "The device is not one of the user's.");
-    }
-    return Answer(true, "Approved.", transaction);
+    return OnOwnDevice(user, device, "Txn", transaction) ? Answer(true, "Approved.", transaction) : NotOwnDevice();
 }
 
 void Route(string name, Func<Func<string, string>, object?> handle) =>
@@ -249,9 +251,9 @@ Route("SendDuoCall", q => SendDuo(q("callUsername"), q("callDeviceID")));
 Route("SendDuoSMS", q =>
 {
     var passcode = NewDigits(6);
-    if (Exec("UPDATE DuoDevices SET Passcode = @p2 WHERE UserID = @p0 AND DeviceID = @p1", q("smsUsername"), q("smsDeviceID"), passcode) == 0)
+    if (!OnOwnDevice(q("smsUsername"), q("smsDeviceID"), "Passcode", passcode))
     {
-        return Answer(false, "The device is not one of the user's.");
+        return NotOwnDevice();
     }
     Send(q("smsDeviceID"), "Your passcode is " + passcode);
     return Answer(true, "The passcode was texted.");
