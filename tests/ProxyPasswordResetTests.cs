@@ -87,9 +87,9 @@ namespace Security.Tests
         [Fact]
         public void SignsInAndUnlocksInTheDirectory()
         {
-            Assert.True(proxy.IsAuthenticated("jdoe", "Summer!2026", "LDAP://DC=corp,DC=example,DC=com"));
+            Assert.True(proxy.IsAuthenticated("jdoe", "Summer&2026", "LDAP://DC=corp,DC=example,DC=com"));
             Assert.False(proxy.IsAuthenticated("jdoe", "Winter!2026", "LDAP://DC=corp,DC=example,DC=com"));
-            Assert.False(proxy.IsAuthenticated("jdoe", "Summer!2026", "LDAP://DC=lab,DC=example,DC=com"));
+            Assert.False(proxy.IsAuthenticated("jdoe", "Summer&2026", "LDAP://DC=lab,DC=example,DC=com"));
             Assert.True(proxy.IsAccountLocked("asmith"));
             Assert.True(proxy.UnlockUserAccount("asmith"));
             Assert.False(proxy.IsAccountLocked("asmith"));
@@ -107,7 +107,7 @@ namespace Security.Tests
         [Fact]
         public void ChecksNewPassword()
         {
-            Assert.True(proxy.CheckPassword("Spring!2026", "jdoe").Success);
+            Assert.True(proxy.CheckPassword("Spring&2026", "jdoe").Success);
             var tooShort = proxy.CheckPassword("Spring!2026", "mlee");
             Assert.False(tooShort.Success);
             Assert.Contains("12", tooShort.Message);
@@ -127,15 +127,15 @@ namespace Security.Tests
         [Fact]
         public void LogsInWithPin()
         {
-            Assert.True(proxy.UpdateEnrollmentStandardPIN("jdoe", "4821", "S-1-5-21-1001"));
-            Assert.True(proxy.LoginPINNumber("jdoe", "4821", 1).Success);
+            Assert.True(proxy.UpdateEnrollmentStandardPIN("jdoe", "48+21", "S-1-5-21-1001"));
+            Assert.True(proxy.LoginPINNumber("jdoe", "48+21", 1).Success);
         }
 
         [Fact]
         public void LogsInWithQuestionAnswers()
         {
-            Assert.True(proxy.UpdateQuestionAnswers("jdoe", "S-1-5-21-1001", 1, 2, 3, "Rex", "Leeds", "Hillside"));
-            Assert.True(proxy.LoginQuestionAnswers("jdoe", 1, "Rex", 2, "Leeds", 3, "Hillside").Success);
+            Assert.True(proxy.UpdateQuestionAnswers("jdoe", "S-1-5-21-1001", 1, 2, 3, "Rex & Max", "Leeds", "Hillside"));
+            Assert.True(proxy.LoginQuestionAnswers("jdoe", 1, "Rex & Max", 2, "Leeds", 3, "Hillside").Success);
         }
 
         [Fact]
@@ -177,9 +177,9 @@ namespace Security.Tests
         [Fact]
         public void LogsInWithMailedTempPin()
         {
-            Assert.True(proxy.UpdateEnrollmentTempPinCode(new ResetModel { Username = "jdoe", SID = "S-1-5-21-1001", SetUsername = "jdoe@mail.example.com" }));
+            Assert.True(proxy.UpdateEnrollmentTempPinCode(new ResetModel { Username = "jdoe", SID = "S-1-5-21-1001", SetUsername = "jdoe+pin@mail.example.com" }));
             Assert.True(proxy.InitiateEmailPinCode("jdoe", 1).Success);
-            var pin = LastSent("jdoe@mail.example.com");
+            var pin = LastSent("jdoe+pin@mail.example.com");
             Assert.Equal(6, pin.Length);
             Assert.True(proxy.LoginTempPincode("jdoe", pin, "1").Success);
         }
@@ -233,25 +233,25 @@ namespace Security.Tests
         [Fact]
         public void DecryptsStoredSecrets()
         {
-            Assert.True(proxy.UpdateEnrollmentStandardPIN("jdoe", "7315", "S-1-5-21-1001"));
+            Assert.True(proxy.UpdateEnrollmentStandardPIN("jdoe", "73+15", "S-1-5-21-1001"));
             Assert.True(proxy.UpdateEnrollmentGoogle("jdoe", "JBSWY3DPEHPK3PXP", "S-1-5-21-1001"));
             EnrollOtp("jdoe", "TOTP", "KRSXG5CTMVRXEZLU");
             Assert.True(proxy.UpdateEnrollmentTempPinCode(new ResetModel { Username = "jdoe", SetUsername = "john.doe@mail.example.com" }));
             var enrollment = proxy.CheckEnrollmentByUserID("jdoe").Single();
-            Assert.NotEqual("7315", enrollment.PINNumber);
-            Assert.Equal("7315", proxy.GetPINNumberDecrypted(enrollment.PINNumber));
+            Assert.NotEqual("73+15", enrollment.PINNumber);
+            Assert.Equal("73+15", proxy.GetPINNumberDecrypted(enrollment.PINNumber));
             Assert.Equal("JBSWY3DPEHPK3PXP", proxy.GetGoogleSecretKeyDecrypted(enrollment.GoogleTFSecretKey));
             Assert.Equal("KRSXG5CTMVRXEZLU", proxy.GetOTPSecretKeyDecrypted(enrollment.OTPSecretKey));
             Assert.Equal("john.doe@mail.example.com", proxy.GetTempEmailAddressDecrypted(enrollment.TempEmailAddress));
-            Assert.Equal("7315", proxy.GetPasswordDecrypted(enrollment.PINNumber));
+            Assert.Equal("73+15", proxy.GetPasswordDecrypted(enrollment.PINNumber));
         }
 
         [Fact]
         public void UpdatesEnrollmentColumn()
         {
             Assert.True(proxy.UpdateEnrollmentStandardPIN("mlee", "2468", "S-1-5-21-1003"));
-            Assert.True(proxy.UpdateEnrollmentStatus("mlee", "lee.m@lab.example.com", "UserPrincipalName"));
-            Assert.Equal("mlee", proxy.CheckEnrollmentByUserPrincipalName("lee.m@lab.example.com").Single().UserID);
+            Assert.True(proxy.UpdateEnrollmentStatus("mlee", "lee+m@lab.example.com", "UserPrincipalName"));
+            Assert.Equal("mlee", proxy.CheckEnrollmentByUserPrincipalName("lee+m@lab.example.com").Single().UserID);
             Assert.False(proxy.UpdateEnrollmentStatus("nobody", "x", "UserPrincipalName"));
         }
 

@@ -14,7 +14,7 @@ CREATE TABLE Audit (AuditString TEXT, AuditActivity TEXT, UserID TEXT, FirstName
 
 INSERT INTO Domains VALUES ('CORP', 'LDAP://DC=corp,DC=example,DC=com', 8), ('LAB', 'LDAP://DC=lab,DC=example,DC=com', 12);
 INSERT INTO Policies VALUES (1, 6, 15), (2, 8, 5), (3, 4, 0);
-INSERT INTO Users VALUES ('jdoe', 'jdoe@corp.example.com', 'S-1-5-21-1001', 'Summer!2026', 0, 'CORP', 1),
+INSERT INTO Users VALUES ('jdoe', 'jdoe@corp.example.com', 'S-1-5-21-1001', 'Summer&2026', 0, 'CORP', 1),
     ('asmith', 'asmith@corp.example.com', 'S-1-5-21-1002', 'Winter!2026', 1, 'CORP', 2),
     ('mlee', 'mlee@lab.example.com', 'S-1-5-21-1003', 'Autumn!2026', 0, 'LAB', 1);
 INSERT INTO SystemSettings VALUES ('SiteName', 'Password reset'), ('MaxAttempts', '5');

@@ -58,7 +58,7 @@ namespace PasswordReset.Controllers
 
         public JsonResponse LoginPINNumber(string UserID, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginPINNumber?UserIDPIN=" + UserID + "&Password=" + Password + "&VerificationMethod=" + VerificationMethod ;
+            var urlSegment = "passwordreset/LoginPINNumber?UserIDPIN=" + HttpUtility.UrlEncode(UserID) + "&Password=" + HttpUtility.UrlEncode(Password) + "&VerificationMethod=" + VerificationMethod ;
             return Execute<JsonResponse>(urlSegment);
         }
 
@@ -88,116 +88,116 @@ namespace PasswordReset.Controllers
 
         public JsonResponse AuthAnvil(string UserID, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginAuthAnvil?AuthUsername=" + UserID + "&Passcode=" + Password + "&VerificationMethod=" + VerificationMethod;
+            var urlSegment = "passwordreset/LoginAuthAnvil?AuthUsername=" + HttpUtility.UrlEncode(UserID) + "&Passcode=" + HttpUtility.UrlEncode(Password) + "&VerificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginGoogle(string UserID, string Password)
         {
-            var urlSegment = "passwordreset/LoginGoogle?UserIDGoogle=" + UserID + "&GoogleVerificationCode=" + Password;
+            var urlSegment = "passwordreset/LoginGoogle?UserIDGoogle=" + HttpUtility.UrlEncode(UserID) + "&GoogleVerificationCode=" + HttpUtility.UrlEncode(Password);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse SendDuoPush(string UserID, string DeviceName)
         {
-            var urlSegment = "passwordreset/SendDuoPush?pushUsername=" + UserID + "&psuhDeviceID=" + DeviceName;
+            var urlSegment = "passwordreset/SendDuoPush?pushUsername=" + HttpUtility.UrlEncode(UserID) + "&psuhDeviceID=" + HttpUtility.UrlEncode(DeviceName);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse SendDuoCall(string UserID, string DeviceName)
         {
-            var urlSegment = "passwordreset/SendDuoCall?callUsername=" + UserID + "&callDeviceID=" + DeviceName;
+            var urlSegment = "passwordreset/SendDuoCall?callUsername=" + HttpUtility.UrlEncode(UserID) + "&callDeviceID=" + HttpUtility.UrlEncode(DeviceName);
             return Execute<JsonResponse>(urlSegment);
         }
         public JsonResponse SendDuoSMS(string UserID, string DeviceName)
         {
-            var urlSegment = "passwordreset/SendDuoSMS?smsUsername=" + UserID + "&smsDeviceID=" + DeviceName;
+            var urlSegment = "passwordreset/SendDuoSMS?smsUsername=" + HttpUtility.UrlEncode(UserID) + "&smsDeviceID=" + HttpUtility.UrlEncode(DeviceName);
             return Execute<JsonResponse>(urlSegment);
         }
         public JsonResponse DuoSendPasscode(string duoUsername, string duoPasscode)
         {
-            var urlSegment = "passwordreset/DuoSendPasscode?passUsername=" + duoUsername + "&passPasscode=" + duoPasscode;
+            var urlSegment = "passwordreset/DuoSendPasscode?passUsername=" + HttpUtility.UrlEncode(duoUsername) + "&passPasscode=" + HttpUtility.UrlEncode(duoPasscode);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginDuoPush(int q, string pushtxnid, string Username)
         {
-            var urlSegment = "passwordreset/LoginDuoPush?Username=" + Username + "&q=1&pushtxnid=" + pushtxnid;
+            var urlSegment = "passwordreset/LoginDuoPush?Username=" + HttpUtility.UrlEncode(Username) + "&q=1&pushtxnid=" + HttpUtility.UrlEncode(pushtxnid);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginDuoCall(int q, string calltxnid, string Username)
         {
-            var urlSegment = "passwordreset/LoginDuoCall?Username=" + Username + "&q=1&calltxnid=" + calltxnid;
+            var urlSegment = "passwordreset/LoginDuoCall?Username=" + HttpUtility.UrlEncode(Username) + "&q=1&calltxnid=" + HttpUtility.UrlEncode(calltxnid);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginDuoSMS(string Username, string Passcode)
         {
-            var urlSegment = "passwordreset/LoginDuoSMS?Username=" + Username + "&Passcode=" + Passcode ;
+            var urlSegment = "passwordreset/LoginDuoSMS?Username=" + HttpUtility.UrlEncode(Username) + "&Passcode=" + HttpUtility.UrlEncode(Passcode) ;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginSafeNet(string SafeNetUserName, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginSafeNet?SafeNetUserName=" + SafeNetUserName + "&Passcode=" + Password + "&VerificationMethod=" + VerificationMethod;
+            var urlSegment = "passwordreset/LoginSafeNet?SafeNetUserName=" + HttpUtility.UrlEncode(SafeNetUserName) + "&Passcode=" + HttpUtility.UrlEncode(Password) + "&VerificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginOtp(string UserID, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginOtp?UserIDOTP=" + UserID + "&OneTimePassword=" + Password + "&VerificationMethod=" + VerificationMethod;
+            var urlSegment = "passwordreset/LoginOtp?UserIDOTP=" + HttpUtility.UrlEncode(UserID) + "&OneTimePassword=" + HttpUtility.UrlEncode(Password) + "&VerificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginRadius(string RadiusUserName, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginRADIUS?RadiusUserName=" + RadiusUserName + "&Password=" + Password + "&VerificationMethod=" + VerificationMethod;
+            var urlSegment = "passwordreset/LoginRADIUS?RadiusUserName=" + HttpUtility.UrlEncode(RadiusUserName) + "&Password=" + HttpUtility.UrlEncode(Password) + "&VerificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse InitiateEmailPinCode(string UserID, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/InitiateEmailPinCode?UserID=" + UserID + "&verificationMethod=" + VerificationMethod;
+            var urlSegment = "passwordreset/InitiateEmailPinCode?UserID=" + HttpUtility.UrlEncode(UserID) + "&verificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse LoginTempPincode(string UserID, string Password, string setPin)
         {
-            var urlSegment = "passwordreset/LoginTempPinCode?UserID=" + UserID + "&PinNumber=" + Password + "&setPin=" + setPin;
+            var urlSegment = "passwordreset/LoginTempPinCode?UserID=" + HttpUtility.UrlEncode(UserID) + "&PinNumber=" + HttpUtility.UrlEncode(Password) + "&setPin=" + setPin;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public bool UpdateEnrollmentStatus(string username, string setusername, string ColumntoUpdate)
         {
-            var urlSegment = "passwordreset/UpdateEnrollmentStatus?username=" + username + "&setusername=" + setusername + "&ColumnToUpdate=" + ColumntoUpdate;
+            var urlSegment = "passwordreset/UpdateEnrollmentStatus?username=" + HttpUtility.UrlEncode(username) + "&setusername=" + HttpUtility.UrlEncode(setusername) + "&ColumnToUpdate=" + ColumntoUpdate;
 
             return Save<bool>(urlSegment, null);
         }
 
         public bool UpdateEnrollmentStandardPIN(string username, string password, string sid)
         {
-            var urlSegment = "passwordreset/UpdateEnrollmentStandardPIN?username=" + username + "&password=" + password + "&sid=" + sid;
+            var urlSegment = "passwordreset/UpdateEnrollmentStandardPIN?username=" + HttpUtility.UrlEncode(username) + "&password=" + HttpUtility.UrlEncode(password) + "&sid=" + HttpUtility.UrlEncode(sid);
             return Save<bool>(urlSegment, null);
         }
 
         public bool UpdateEnrollmentGoogle(string username, string secretKey, string objectSID)
         {
-            var urlSegment = "passwordreset/UpdateEnrollmentGoogle?username=" + username + "&GoogleTFSecretKey=" + secretKey + "&objectSID=" + objectSID;
+            var urlSegment = "passwordreset/UpdateEnrollmentGoogle?username=" + HttpUtility.UrlEncode(username) + "&GoogleTFSecretKey=" + HttpUtility.UrlEncode(secretKey) + "&objectSID=" + HttpUtility.UrlEncode(objectSID);
             return Save<bool>(urlSegment, null);
         }
 
         public string GetSecretKey(string username)
         {
-            var urlSegment = "passwordreset/GetSecretKey?usernameGoogle=" + username;
+            var urlSegment = "passwordreset/GetSecretKey?usernameGoogle=" + HttpUtility.UrlEncode(username);
             return Execute<string>(urlSegment);
         }
 
         public bool UpdateEnrollmentStatusOTP(ResetModel obj)
         {
-            var urlSegment = "passwordreset/UpdateEnrollmentStatusOTP?username=" + obj.Username + "&objectSID=" + obj.SID + "&OTPType=" +
+            var urlSegment = "passwordreset/UpdateEnrollmentStatusOTP?username=" + HttpUtility.UrlEncode(obj.Username) + "&objectSID=" + HttpUtility.UrlEncode(obj.SID) + "&OTPType=" +
                 obj.OTPType + "&TOTPTimeStep=" + obj.TOTPTimeStep + "&TOTPClockDrift=" + obj.TOTPClockDrift + "&HOTPUserCounter=" + obj.HOTPUserCounter
-                + "&HOTPOTPDigits=" + obj.HOTPOTPDigits + "&secretKey=" + obj.Password;
+                + "&HOTPOTPDigits=" + obj.HOTPOTPDigits + "&secretKey=" + HttpUtility.UrlEncode(obj.Password);
 
             return Save<bool>(urlSegment, null);
         }
@@ -216,14 +216,14 @@ namespace PasswordReset.Controllers
 
         public int QueryVerificationPolicyForUser(string UserID)
         {
-            var urlSegment = "passwordreset/QueryVerificationPolicyForUser?UID=" + UserID;
+            var urlSegment = "passwordreset/QueryVerificationPolicyForUser?UID=" + HttpUtility.UrlEncode(UserID);
             return Execute<int>(urlSegment);
         }
 
         public bool UpdateEnrollmentTempPinCode(ResetModel obj)
         {
-            var urlSegment = "passwordreset/UpdateEnrollmentTempPinCode?username=" + obj.Username + "&objectSID=" + obj.SID
-                + "&setUserName=" + obj.SetUsername;
+            var urlSegment = "passwordreset/UpdateEnrollmentTempPinCode?username=" + HttpUtility.UrlEncode(obj.Username) + "&objectSID=" + HttpUtility.UrlEncode(obj.SID)
+                + "&setUserName=" + HttpUtility.UrlEncode(obj.SetUsername);
 
             return Save<bool>(urlSegment, null);
         }
@@ -236,7 +236,7 @@ namespace PasswordReset.Controllers
 
         public string GenerateRandomForOTP(ResetModel obj)
         {
-            var urlSegment = "passwordreset/GenerateRandomForOTP?otpType=" + obj.OTPType + "&username=" + obj.Username + "&TOTPTimeStep=" + obj.TOTPTimeStep;
+            var urlSegment = "passwordreset/GenerateRandomForOTP?otpType=" + obj.OTPType + "&username=" + HttpUtility.UrlEncode(obj.Username) + "&TOTPTimeStep=" + obj.TOTPTimeStep;
             return Execute<string>(urlSegment);
         }
 
@@ -272,38 +272,38 @@ namespace PasswordReset.Controllers
 
         public JsonResponse LoginSecurID(string SecurIDUserID, string Password, int VerificationMethod)
         {
-            var urlSegment = "passwordreset/LoginSecurID?SecurIDUserID=" + SecurIDUserID + "&Passcode=" + Password +
+            var urlSegment = "passwordreset/LoginSecurID?SecurIDUserID=" + HttpUtility.UrlEncode(SecurIDUserID) + "&Passcode=" + HttpUtility.UrlEncode(Password) +
                 "&VerificationMethod=" + VerificationMethod;
             return Execute<JsonResponse>(urlSegment);
         }
 
         public JsonResponse CheckPassword(string NewPwd, string Username)
         {
-            var urlSegment = "passwordreset/CheckPassword?newPwd=" + NewPwd + "&username=" + Username;
+            var urlSegment = "passwordreset/CheckPassword?newPwd=" + HttpUtility.UrlEncode(NewPwd) + "&username=" + HttpUtility.UrlEncode(Username);
             return Execute<JsonResponse>(urlSegment);
         }
 
         public List<KeyValuePair<string,string>> GetDuoPushDevices(string Username)
         {
-            var urlSegment = "passwordreset/GetDuoPushDevices?Usernametest=" + Username;
+            var urlSegment = "passwordreset/GetDuoPushDevices?Usernametest=" + HttpUtility.UrlEncode(Username);
             return Execute<List<KeyValuePair<string, string>>>(urlSegment);
         }
 
         public bool IsAuthenticated(string username, string pwd, string path)
         {
-            var urlSegment = "passwordreset/IsAuthenticated?usernameAuth=" + username + "&pwd=" + pwd + "&path=" + path;
+            var urlSegment = "passwordreset/IsAuthenticated?usernameAuth=" + HttpUtility.UrlEncode(username) + "&pwd=" + HttpUtility.UrlEncode(pwd) + "&path=" + HttpUtility.UrlEncode(path);
             return Save<bool>(urlSegment, null);
         }
 
         public bool UnlockUserAccount(string username)
         {
-            var urlSegment = "passwordreset/UnlockUserAccount?UserNameUnlock=" + username;
+            var urlSegment = "passwordreset/UnlockUserAccount?UserNameUnlock=" + HttpUtility.UrlEncode(username);
             return Save<bool>(urlSegment, null);
         }
 
         public bool IsAccountLocked(string username)
         {
-            var urlSegment = "passwordreset/IsAccountLocked?UserNameAccountLock=" + username;
+            var urlSegment = "passwordreset/IsAccountLocked?UserNameAccountLock=" + HttpUtility.UrlEncode(username);
             return Save<bool>(urlSegment, null);
         }
 
@@ -334,13 +334,13 @@ namespace PasswordReset.Controllers
 
         public bool UpdateQuestionAnswers(string username, string sid, int question1Id, int question2Id, int question3Id, string answer1, string answer2, string answer3)
         {
-            var urlSegment = "passwordreset/UpdateQuestionAnswers?username=" + username + "&sid=" + sid + "&question1Id=" + question1Id + "&question2Id=" + question2Id + "&question3Id=" + question3Id + "&answer1=" + answer1 + "&answer2=" + answer2 + "&answer3=" + answer3;
+            var urlSegment = "passwordreset/UpdateQuestionAnswers?username=" + HttpUtility.UrlEncode(username) + "&sid=" + HttpUtility.UrlEncode(sid) + "&question1Id=" + question1Id + "&question2Id=" + question2Id + "&question3Id=" + question3Id + "&answer1=" + HttpUtility.UrlEncode(answer1) + "&answer2=" + HttpUtility.UrlEncode(answer2) + "&answer3=" + HttpUtility.UrlEncode(answer3);
             return Save<bool>(urlSegment, null);
         }
 
         public JsonResponse LoginQuestionAnswers(string username, int question1Id, string answer1, int question2Id, string answer2, int question3Id, string answer3)
         {
-            var urlSegment = "passwordreset/LoginQuestionAnswers?username=" + username + "&question1Id=" + question1Id + "&answer1=" + answer1 + "&question2Id=" + question2Id + "&answer2=" + answer2 + "&question3Id=" + question3Id + "&answer3=" + answer3;
+            var urlSegment = "passwordreset/LoginQuestionAnswers?username=" + HttpUtility.UrlEncode(username) + "&question1Id=" + question1Id + "&answer1=" + HttpUtility.UrlEncode(answer1) + "&question2Id=" + question2Id + "&answer2=" + HttpUtility.UrlEncode(answer2) + "&question3Id=" + question3Id + "&answer3=" + HttpUtility.UrlEncode(answer3);
             return Execute<JsonResponse>(urlSegment);
         }
 

@@ -20,7 +20,7 @@ namespace SelfService.APIWrapper
             byte[] toEncryptArray = UTF8Encoding.UTF8.GetBytes(input);
             var tdes = new TripleDESCryptoServiceProvider()
             {
-                Key = UTF8Encoding.UTF8.GetBytes("YOUR-16CHAR-KEY!"),
+                Key = UTF8Encoding.UTF8.GetBytes(ConfigurationSettings.AppSettings["encryptionkey"]),
                 Mode = CipherMode.ECB,
                 Padding = PaddingMode.PKCS7
             };
@@ -37,7 +37,7 @@ namespace SelfService.APIWrapper
             byte[] toEncryptArray = Convert.FromBase64String(input);
             var tdes = new TripleDESCryptoServiceProvider()
             {
-                Key = UTF8Encoding.UTF8.GetBytes("YOUR-16CHAR-KEY!"),
+                Key = UTF8Encoding.UTF8.GetBytes(ConfigurationSettings.AppSettings["encryptionkey"]),
                 Mode = CipherMode.ECB,
                 Padding = PaddingMode.PKCS7
             };
