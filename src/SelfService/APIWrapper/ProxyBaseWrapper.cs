@@ -34,7 +34,7 @@ namespace SelfService.APIWrapper
         private string Decrypt(string input)
         {
 
-            byte[] toEncryptArray = Convert.FromBase64String(input);
+            byte[] toDecryptArray = Convert.FromBase64String(input);
             var tdes = new TripleDESCryptoServiceProvider()
             {
                 Key = UTF8Encoding.UTF8.GetBytes(ConfigurationSettings.AppSettings["encryptionkey"]),
@@ -42,7 +42,7 @@ namespace SelfService.APIWrapper
                 Padding = PaddingMode.PKCS7
             };
             ICryptoTransform cTransform = tdes.CreateDecryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
             tdes.Clear();
             return UTF8Encoding.UTF8.GetString(resultArray);
 
